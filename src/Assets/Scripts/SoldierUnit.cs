@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class SoldierUnit : MonoBehaviour {
+	
+	// Use this for initialization
+	public void  Start ()  {
+	
+	
+	
+	}
+	
+	// Update is called once per frame
+	public void  Update ()  {
+	
+	}
+	
+	
+}

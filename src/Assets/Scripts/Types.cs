@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public enum  Ammo {
+	
+
+	Magazines,
+	Bullets
+
+	
+
+}
+
+public enum fireMode {
+
+	
+	none,
+	semi,
+	auto,
+	burst,
+	launcher
+	
+	
+}
