@@ -466,6 +466,7 @@ public class Control : MonoBehaviour
   }
  }
  public virtual IEnumerator  NewStage (){
+  squadBuffer.length = 0;
   squadBuffer.length = 5;
   End = false;
   Squad_Enemy =  (squadBuffer.ToBuiltin(typeof(falangAI)) as falangAI[]);

@@ -21,6 +21,12 @@ public class Point : MonoBehaviour
         if (mod == 2) gameObject.GetComponent<Image>().sprite = GUI_horse;
     }
 
+    public void Win()
+    {
+        gameObject.GetComponent<Image>().sprite = GUI_win;
+        for (var i = 0 ; i < next.Length ; ++i) next[i].gameObject.SetActive(true);
+    }
+
     // Update is called once per frame
     public void Update()
     {

@@ -100,19 +100,19 @@ public class falangAI : MonoBehaviour
 						if (attackTimer <= stop) {
 							if ((attackTimer >= (stop / 2)) && (!one)) {
 								Vector3 v = new Vector3(Damage, Penetration, Caunt);
-								if (horse && control.Squad_Player[1].gameObject.name == "e_sword") {
+								if (horse && control.Squad_Player[1].gameObject.name == "p_sword") {
 									v.y = v.y * 1.3f;
 									v.x = v.x * 1.2f;
 								}
-								if (spire && control.Squad_Player[1].gameObject.name == "e_horse") {
+								if (spire && control.Squad_Player[1].gameObject.name == "p_horse") {
 									v.y = v.y * 1.3f;
 									v.x = v.x * 1.2f;
 								}
 								if (sword) {
-									if (control.Squad_Player[1].gameObject.name == "e_spire") {
+									if (control.Squad_Player[1].gameObject.name == "p_spire") {
 										v.y = v.y * 1.3f;
 										v.x = v.x * 1.2f;
-									} else if (control.Squad_Player[1].gameObject.name == "e_horse") {
+									} else if (control.Squad_Player[1].gameObject.name == "p_horse") {
 										v.y = v.y * 0.5f;
 										v.x = v.x * 0.7f;
 									}
