@@ -111,25 +111,18 @@ public static class BattleScene
         }
         var morale = Make.Renderer("morale", g.transform, 0, 0.7f, null);
         var point = Make.Obj("projectile point", g.transform, 0.3f, 0.5f).transform;
-        if (enemy)
-        {
-            g.transform.localScale = new Vector3(-1, 1, 1);
-            var s = g.AddComponent<falangAI>();
-            s.Heal = 10; s.Armor = 10; s.Defence = 10; s.Damage = 8; s.Penetration = 8; s.Caunt = 10;
-            s.Speed = 2; s.stop = 1; s.dist_attack = 6; s.Discipline = 2; s.wait_shield = 2;
-            s.Squad = men; s.GUI_morale = morale; s.Prj_Point = point; s.Projectile = arrow; s.Eff_hit = hit; s.Eff_Die = die;
-            s.texture_Idle = idle; s.texture_Shield = shield; s.texture_Attack = strike; s.texture_Muve = march;
-            s.bowman = type == "bow"; s.sword = type == "sword"; s.spire = type == "spire"; s.horse = type == "horse";
-        }
+        // falang and falangAI hold the same fields under the same names.
+        dynamic s = enemy ? (Component)g.AddComponent<falangAI>() : g.AddComponent<falang>();
+        s.Heal = 10; s.Armor = 10; s.Defence = 10; s.Damage = 8; s.Penetration = 8; s.Caunt = 10;
+        s.Speed = 2; s.stop = type == "bow" && !enemy ? 2 : 1; s.dist_attack = enemy ? 6 : 1.2f; s.Discipline = 2; s.wait_shield = 2;
+        s.Squad = men; s.GUI_morale = morale; s.Prj_Point = point; s.Projectile = arrow; s.Eff_hit = hit; s.Eff_Die = die;
+        s.texture_Idle = idle; s.texture_Shield = shield; s.texture_Attack = strike; s.texture_Muve = march;
+        s.bowman = type == "bow"; s.sword = type == "sword"; s.spire = type == "spire"; s.horse = type == "horse";
+        if (enemy) g.transform.localScale = new Vector3(-1, 1, 1);
         else
         {
-            var s = g.AddComponent<falang>();
-            s.Heal = 10; s.Armor = 10; s.Defence = 10; s.Damage = 8; s.Penetration = 8; s.Caunt = 10;
-            s.Speed = 2; s.stop = type == "bow" ? 2 : 1; s.dist_attack = 1.2f; s.Discipline = 2; s.wait_shield = 2;
-            s.Morale = 100; s.Morale_add = 5;
-            s.Squad = men; s.GUI_morale = morale; s.Prj_Point = point; s.Projectile = arrow; s.Eff_hit = hit; s.Eff_Die = die;
-            s.texture_Idle = idle; s.texture_Shield = shield; s.texture_Attack = strike; s.texture_Muve = march;
-            s.bowman = type == "bow"; s.sword = type == "sword"; s.spire = type == "spire"; s.horse = type == "horse";
+            s.Morale = 100;
+            s.Morale_add = 5;
         }
         return g;
     }

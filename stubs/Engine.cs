@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+        internal static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         static List<(Collider, Collider)> touching = new List<(Collider, Collider)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(Object obj, double at)> destroys = new List<(Object, double)>();
