@@ -163,9 +163,8 @@ public static class BattleScene
         {
             lines.Add("you:   " + string.Join(" | ", control.Squad_Player.Where(s => s != null).Select(s =>
                 s.SquadIndex + " " + s.name + " " + s.Caunt + " men, morale " + Make.F(s.Morale) + (s.shield ? ", shield" : "") + ", x " + Make.F(s.transform.position.x))));
-            if (control.Squad_Enemy != null)
-                lines.Add("enemy: " + string.Join(" | ", control.Squad_Enemy.Where(s => s != null).Select(s =>
-                    s.squadIndex + " " + s.name + " " + s.Caunt + " men" + (s.shield ? ", shield" : "") + ", x " + Make.F(s.transform.position.x))));
+            lines.Add("enemy: " + string.Join(" | ", control.Squad_Enemy.Where(s => s != null).Select(s =>
+                s.squadIndex + " " + s.name + " " + s.Caunt + " men" + (s.shield ? ", shield" : "") + ", x " + Make.F(s.transform.position.x))));
             var shows = new[] { control.Army_Gui, control.NextLvl_Gui, control.Tired_GIU }.Where(g => g.active).Select(g => g.name).ToList();
             if (control.attackTimer > 0) shows.Add("cooldown bar " + Make.F(control.GUI_Attack.localScale.y));
             lines.Add("shows: " + string.Join(", ", shows));

@@ -24,9 +24,14 @@ public class RunnerTests
     {
         Begin(seed);
         Play.Runner("start", "wait 0.3");
-        foreach (var e in Play.All<Enemy>()) Object.Destroy(e.gameObject);
+        ClearEnemies();
         for (int i = 1; i < column; i++) G.AddPart();
         Engine.Run(1);
+    }
+
+    static void ClearEnemies()
+    {
+        foreach (var e in Play.All<Enemy>()) Object.Destroy(e.gameObject);
     }
 
     static GameObject Ahead(GameObject prefab, float dx, float dy = 0)
@@ -118,7 +123,7 @@ public class RunnerTests
         Started(2, column: 3);
         for (int i = 0; i < 20; i++)
         {
-            foreach (var e in Play.All<Enemy>()) Object.Destroy(e.gameObject);
+            ClearEnemies();
             Engine.Run(1);
             G.field.SpawnLine();
             var line = Play.All<Enemy>().Where(e => System.Math.Abs(e.transform.position.x - G.field.LineEn) < 0.31).ToArray();
@@ -201,7 +206,7 @@ public class RunnerTests
         var ads = Play.Output(() =>
         {
             Play.Runner("start", "wait 0.3");
-            foreach (var e in Play.All<Enemy>()) Object.Destroy(e.gameObject);
+            ClearEnemies();
             Squad(1.5f, 1);
             for (int f = 0; f < 100 && !G.menu; f++) Engine.Run(1);
             Play.Runner("wait 0.6");
