@@ -123,26 +123,44 @@ public static class BattleScene
         {
             s.Morale = 100;
             s.Morale_add = 5;
+            morale.color = Color.green;
         }
         return g;
     }
 
-    public static bool Command(string[] words)
+    // A button or squad that is not on the screen at that moment cannot be pressed.
+    public static string Command(string[] words)
     {
         int a = (int)Make.Number(words, 1), b = (int)Make.Number(words, 2);
+        bool shown = words[0] switch
+        {
+            "point" => a >= 0 && a < map.points.Length && map.points[a].gameObject.activeInHierarchy,
+            "drag" => Shows(a) && Shows(b),
+            "tap" => Shows(a),
+            "attack" or "bow" => map.Battle.activeInHierarchy,
+            "refill" => control.Army_Gui.activeInHierarchy,
+            "recruit" => control.Army_Gui.activeInHierarchy && a >= 0 && a < control.Prefab_new_Player.Length,
+            _ => true
+        };
+        if (!shown) return Make.Refused("not on the screen", words);
         switch (words[0])
         {
-            case "point": map.MapPoint(map.points[a]); break;
-            case "drag": Click(a, true); Click(b, false); return true;
-            case "tap": Click(a, true); Click(a, false); return true;
-            case "attack": control.GUIAttack(); break;
-            case "bow": control.GUIBow(); break;
-            case "refill": control.Add(true); break;
-            case "recruit": control.GUINew(a); break;
-            default: return false;
+            case "point": Engine.Click(() => map.MapPoint(map.points[a])); break;
+            case "drag": Click(a, true); Click(b, false); return null;
+            case "tap": Click(a, true); Click(a, false); return null;
+            case "attack": Engine.Click(control.GUIAttack); break;
+            case "bow": Engine.Click(control.GUIBow); break;
+            case "refill": Engine.Click(() => control.Add(true)); break;
+            case "recruit": Engine.Click(() => control.GUINew(a)); break;
+            default: return Make.Refused("unknown command", words);
         }
         Engine.Run(1);
-        return true;
+        return null;
+    }
+
+    static bool Shows(int slot)
+    {
+        return map.Battle.activeInHierarchy && slot >= 0 && slot < control.Squad_Player.Length && control.Squad_Player[slot] != null;
     }
 
     // Fire1 pressed or released over the squad in the given slot, for one frame.

@@ -9,7 +9,7 @@ public static class Program
     public static int Main(string[] args)
     {
         string game = args.Length > 0 ? args[0] : "";
-        Func<string[], bool> command;
+        Func<string[], string> command;
         Func<string> show;
         if (game == "battle")
         {
@@ -36,17 +36,17 @@ public static class Program
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
-            Console.WriteLine(Do(words, command) ? show() : "unknown command: " + line);
+            Console.WriteLine(Do(words, command) ?? show());
         }
         return 0;
     }
 
-    // One command of the player's; `wait S` runs S seconds of frames.
-    public static bool Do(string[] words, Func<string[], bool> command)
+    // One command of the player's; `wait S` runs S seconds of frames. Returns the line that refuses it, or null once played.
+    public static string Do(string[] words, Func<string[], string> command)
     {
         if (words[0] != "wait") return command(words);
         Make.Wait(Make.Number(words, 1));
-        return true;
+        return null;
     }
 }
 
@@ -96,6 +96,8 @@ public static class Make
     {
         return words.Length > index && float.TryParse(words[index], NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0;
     }
+
+    public static string Refused(string why, string[] words) { return why + ": " + string.Join(" ", words); }
 
     public static string F(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
 }

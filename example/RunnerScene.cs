@@ -91,25 +91,35 @@ public static class RunnerScene
         return g;
     }
 
-    public static bool Command(string[] words)
+    // A button that is not on the screen at that moment cannot be pressed.
+    public static string Command(string[] words)
     {
+        int n = (int)Make.Number(words, 1);
+        bool shown = words[0] switch
+        {
+            "start" or "shop" => game.GUI_menu.activeInHierarchy,
+            "sound" => soundButton.gameObject.activeInHierarchy,
+            "buy" => shop.ShopPanel.activeInHierarchy && n >= 1 && n < shop.cost.Length,
+            _ => true
+        };
+        if (!shown) return Make.Refused("not on the screen", words);
         switch (words[0])
         {
-            case "start": game.ButtonStartGame(); break;
+            case "start": Engine.Click(game.ButtonStartGame); break;
             case "swipe": Swipe(Make.Number(words, 1)); break;
-            case "shop": shop.Open(); break;
-            case "buy": shop.Buy((int)Make.Number(words, 1)); break;
+            case "shop": Engine.Click(shop.Open); break;
+            case "buy": Engine.Click(() => shop.Buy(n)); break;
             case "key":
-                if (words.Length < 2 || words[1] != "escape") return false;
+                if (words.Length < 2 || words[1] != "escape") return Make.Refused("unknown command", words);
                 Input.SetKey(KeyCode.Escape, true);
                 Engine.Run(1);
                 Input.SetKey(KeyCode.Escape, false);
-                return true;
-            case "sound": soundButton.Sound(); break;
-            default: return false;
+                return null;
+            case "sound": Engine.Click(soundButton.Sound); break;
+            default: return Make.Refused("unknown command", words);
         }
         Engine.Run(1);
-        return true;
+        return null;
     }
 
     // A touch that begins mid-screen, moves by the given pixels (up is +) and ends.

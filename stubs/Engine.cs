@@ -56,13 +56,7 @@ namespace UnityEngine
         static void Frame()
         {
             now += Time.deltaTime;
-            for (var todo = Behaviours(false); todo.Count > 0; todo = Behaviours(false))
-                foreach (var b in todo)
-                    if (Runs(b))
-                    {
-                        b.started = true;
-                        if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
-                    }
+            StartAll();
             foreach (var b in Behaviours(true)) if (Runs(b)) Call(b, "FixedUpdate");
             Step();
             foreach (var b in Behaviours(true)) if (Runs(b)) Call(b, "Update");
@@ -79,7 +73,27 @@ namespace UnityEngine
                 var scene = pending;
                 pending = null;
                 Load(scene);
+                StartAll();
             }
+        }
+
+        // Start runs once for each new behaviour; a loaded scene's run before the host can show or press anything.
+        static void StartAll()
+        {
+            for (var todo = Behaviours(false); todo.Count > 0; todo = Behaviours(false))
+                foreach (var b in todo)
+                    if (Runs(b))
+                    {
+                        b.started = true;
+                        if (Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
+                    }
+        }
+
+        // A press of a button on the screen: what its handler throws is logged and the game goes on.
+        public static void Click(Action handler)
+        {
+            try { handler(); }
+            catch (Exception e) { Log(e); }
         }
 
         internal static bool Live(GameObject g)
@@ -291,8 +305,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 800; } }
-        public static int height { get { return 480; } }
+        public static int width { get; private set; } = 800;
+        public static int height { get; private set; } = 480;
+
+        // The stand-in has no window, so fullscreen changes nothing.
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
     }
 
     public static class PlayerPrefs

@@ -49,7 +49,7 @@ namespace UnityEngine
 
         public bool active { get { return activeSelf; } set { SetActive(value); } }
 
-        internal bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public void SetActive(bool value)
         {

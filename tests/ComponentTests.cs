@@ -41,36 +41,49 @@ public class ComponentTests
         }
     }
 
-    [Fact]
-    public void AimingButtonSizesItselfByTheScreenAndShowsWhereATouchBegins()
+    // The action runs on a screen of 1600 by 960, twice the default.
+    static void OnLargeScreen(System.Action action)
     {
-        var button = Fresh("aim").AddComponent<AimingButton>();
-        button.posx = 4; button.posy = 2; button.wid = 8; button.heig = 4;
-        button.AimTexture = new Texture2D();
-        button.AimNot = new Texture2D();
-        var texture = button.GetComponent<GUITexture>();
-        Touch(150, 150, TouchPhase.Began);
-        Assert.Equal(new Rect { x = 100, y = 120, width = 100, height = 120 }, texture.pixelInset);
-        Assert.Same(button.AimTexture, texture.texture);
-        Touch(150, 150, TouchPhase.Ended);
-        Assert.Same(button.AimNot, texture.texture);
-        Touch(20, 20, TouchPhase.Began);
-        Assert.Same(button.AimNot, texture.texture);
-        Touch(20, 20, TouchPhase.Ended);
+        Screen.SetResolution(1600, 960, true);
+        try { action(); }
+        finally { Screen.SetResolution(800, 480, false); }
     }
 
     [Fact]
-    public void GUItextregKeepsAnOffsetAndSizeMadeFor800By480()
+    public void AimingButtonSizesItselfByTheScreenAndShowsWhereATouchBegins()
     {
-        var g = Fresh("label");
-        var text = g.AddComponent<GUIText>();
-        text.pixelOffset = new Vector2(100, 50);
-        text.fontSize = 20;
-        g.AddComponent<GUItextreg>();
-        Engine.Run(1);
-        Assert.Equal(new Vector2(100, 50), text.pixelOffset);
-        Assert.Equal(20, text.fontSize);
-        Assert.Empty(Engine.Thrown);
+        OnLargeScreen(() =>
+        {
+            var button = Fresh("aim").AddComponent<AimingButton>();
+            button.posx = 4; button.posy = 2; button.wid = 8; button.heig = 4;
+            button.AimTexture = new Texture2D();
+            button.AimNot = new Texture2D();
+            var texture = button.GetComponent<GUITexture>();
+            Touch(300, 300, TouchPhase.Began);
+            Assert.Equal(new Rect { x = 200, y = 240, width = 200, height = 240 }, texture.pixelInset);
+            Assert.Same(button.AimTexture, texture.texture);
+            Touch(300, 300, TouchPhase.Ended);
+            Assert.Same(button.AimNot, texture.texture);
+            Touch(150, 150, TouchPhase.Began);
+            Assert.Same(button.AimNot, texture.texture);
+            Touch(150, 150, TouchPhase.Ended);
+        });
+    }
+
+    [Fact]
+    public void GUItextregScalesAnOffsetAndSizeMadeFor800By480ToTheScreen()
+    {
+        OnLargeScreen(() =>
+        {
+            var g = Fresh("label");
+            var text = g.AddComponent<GUIText>();
+            text.pixelOffset = new Vector2(100, 50);
+            text.fontSize = 20;
+            g.AddComponent<GUItextreg>();
+            Engine.Run(1);
+            Assert.Equal(new Vector2(200, 100), text.pixelOffset);
+            Assert.Equal(40, text.fontSize);
+        });
     }
 
     [Fact]

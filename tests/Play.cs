@@ -19,8 +19,8 @@ static class Play
         Engine.Run(1);
     }
 
-    public static void Battle(params string[] lines) { foreach (var l in lines) Assert.True(Program.Do(l.Split(' '), BattleScene.Command)); }
-    public static void Runner(params string[] lines) { foreach (var l in lines) Assert.True(Program.Do(l.Split(' '), RunnerScene.Command)); }
+    public static void Battle(params string[] lines) { foreach (var l in lines) Assert.Null(Program.Do(l.Split(' '), BattleScene.Command)); }
+    public static void Runner(params string[] lines) { foreach (var l in lines) Assert.Null(Program.Do(l.Split(' '), RunnerScene.Command)); }
 
     public static List<T> All<T>() { return Engine.objects.Where(Engine.Live).SelectMany(g => g.components.OfType<T>()).ToList(); }
 

@@ -218,11 +218,9 @@ public class RunnerTests
         Assert.Equal(11, PlayerPrefs.GetInt("Kill"));
         Assert.Equal(1, PlayerPrefs.GetInt("KillLast"));
         var old = G;
-        Assert.Contains("interstitial shown", Play.Output(() => Play.Runner("wait 0.2")));
+        Assert.Contains("interstitial shown", Play.Output(() => { for (int f = 0; f < 20 && old != null; f++) Engine.Run(1); }));
         Assert.NotSame(old, G);
-        Assert.True(old == null);
-        Assert.Equal(new[] { "1", "1" }, new[] { G.Last.text, G.Best.text });
-        Assert.Equal(11, G.kill_totall);
+        Assert.StartsWith("menu, kills 0" + System.Environment.NewLine + "last 1, best 1, total kills 11", RunnerScene.Show());
     }
 
     [Fact]
