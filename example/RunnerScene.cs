@@ -20,7 +20,6 @@ public static class RunnerScene
         game = gc.AddComponent<GameController>();
         game.speed = 3;
         game.TargetY = 2.4f;
-        game.firstSold = gc;
         game.Cam_point = Make.Obj("Cam_point", null, 0, 3, -6.5f).transform;
         game.AdManager = Make.Obj("AdManager");
         game.AdManager.AddComponent<AdManager>();

@@ -200,6 +200,13 @@ public class BattleTests
         Play.Battle("wait 1");
         Assert.Equal(1, third.SquadIndex);
         Assert.Equal(-2.06, third.transform.position.x, 2);
+
+        // Your last squad falls to the enemy's blow: the enemy goes on with no front squad to read.
+        Doomed(third);
+        C.back = true;
+        Play.Battle("wait 20");
+        Assert.Equal(new falang[] { null }, C.Squad_Player);
+        Assert.Empty(Engine.Thrown);
     }
 
     [Fact]
@@ -275,6 +282,7 @@ public class BattleTests
         Assert.True(C.Army_Gui.active);
         Play.Battle("wait 1.5", "refill", "tap 1");
         Assert.Equal(10, P(1).Caunt);
+        Assert.All(P(1).Squad, m => Assert.Equal(new Quaternion(0, 0, 0, 1), m.transform.rotation));
         Play.Battle("wait 2.5");
         Assert.Equal(2, C.stage_caunt);
         Assert.Equal(5, C.Squad_Enemy.Length);

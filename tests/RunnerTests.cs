@@ -66,6 +66,7 @@ public class RunnerTests
         Assert.True(G.music.isPlaying);
         Assert.True(G.screenAnim.IsPlaying("screen"));
         Play.Runner("wait 0.3");
+        Assert.Empty(Engine.Thrown);
         Assert.False(G.GUI_menu.active);
         Assert.Equal(1, G.caunt);
         Assert.Equal("Player", G.firstSold.tag);

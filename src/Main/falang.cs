@@ -495,7 +495,7 @@ public class falang : MonoBehaviour
           Color crop4 = Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].color;
           crop4.a = crop3;
           Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].color = crop4;
-          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].transform.rotation = new Quaternion(0, 0, 0, 0);
+          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].transform.rotation = new Quaternion(0, 0, 0, 1);
           Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].sprite = texture_Idle;
       }
 

@@ -228,7 +228,7 @@ public class Control : MonoBehaviour
        loop_caunt = 0  ;
       }
      }
-     if(one == false  && wait <= Time_Attak_ai)
+     if(one == false  && wait <= Time_Attak_ai && Squad_Player.Length > 1)
      {
       Squad_Enemy[1].ControlAttack(Squad_Player[1].gameObject);
       back = false;

@@ -98,7 +98,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void FixedUpdate () {
-		if(!menu){
+		if(!menu && firstSold != null){
 			float sd;
 			if (TargetY > firstSold.transform.position.y) {
 					sd = TargetY - firstSold.transform.position.y;

@@ -86,13 +86,14 @@ public class falangAI : MonoBehaviour
 					attackTimer = 0;
 					shieldTimer = 0;
 				}
-				if (control.Squad_Player[1] == null) {
+				else if (control.Squad_Player.Length == 1 || control.Squad_Player[1] == null) {
 					back = true;
 					StartCoroutine(Attack(false));
 					int i = 1;
 					transform.localScale = new Vector3 { x = i, y = transform.localScale.y, z = transform.localScale.z };
 					attackTimer = 0;
 				}
+				else {
 				float distance = Vector3.Distance(Target.transform.position, transform.position);
 				if (distance <= dist_attack) {
 					if (Target.transform.position.x >= transform.position.x) {
@@ -144,6 +145,7 @@ public class falangAI : MonoBehaviour
 						transform.position = new Vector3 { x = transform.position.x, y = transform.position.y, z = z };
 						Target = control.Squad_Player[1].gameObject;
 					}
+				}
 				}
 			} else {
 				float distanceback = Vector3.Distance(Position_Back, transform.position);
