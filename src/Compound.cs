@@ -1,7 +1,5 @@
 [System.Serializable]
 public class _GUIClasses : UnityEngine.MonoBehaviour {
-    public _GUIClasses() {
-    }
 }
 [System.Serializable]
 [UnityEngine.RequireComponent(typeof(UnityEngine.GUITexture))]
@@ -14,34 +12,32 @@ public class AimingButton : UnityEngine.MonoBehaviour {
     public float wid;
     public float heig;
     private int touchCount;
-    public AimingButton() {
-    }
     public virtual void Update() {
         int i;
         UnityEngine.Touch touch;
-        float NorBuzeInset = UnityEngine.Screen.width / wid;
-        UnityEngine.Rect rectl = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset;
+        float width = UnityEngine.Screen.width / wid;
+        UnityEngine.Rect rectl = GetComponent<UnityEngine.GUITexture>().pixelInset;
         float height;
-        rectl.width = NorBuzeInset;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset = rectl;
+        rectl.width = width;
+        GetComponent<UnityEngine.GUITexture>().pixelInset = rectl;
         height = UnityEngine.Screen.height / heig;
-        UnityEngine.Rect rectl2 = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset;
+        UnityEngine.Rect rectl2 = GetComponent<UnityEngine.GUITexture>().pixelInset;
         rectl2.height = height;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset = rectl2;
-        NorBuzeInset = UnityEngine.Screen.width / 2 / posx;
-        UnityEngine.Rect rectl3 = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset;
-        rectl3.x = NorBuzeInset;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset = rectl3;
+        GetComponent<UnityEngine.GUITexture>().pixelInset = rectl2;
+        width = UnityEngine.Screen.width / 2 / posx;
+        UnityEngine.Rect rectl3 = GetComponent<UnityEngine.GUITexture>().pixelInset;
+        rectl3.x = width;
+        GetComponent<UnityEngine.GUITexture>().pixelInset = rectl3;
         height = UnityEngine.Screen.height / 2 / posy;
-        UnityEngine.Rect rectl4 = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset;
+        UnityEngine.Rect rectl4 = GetComponent<UnityEngine.GUITexture>().pixelInset;
         rectl4.y = height;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().pixelInset = rectl4;
+        GetComponent<UnityEngine.GUITexture>().pixelInset = rectl4;
         for (i = 0; i < UnityEngine.Input.touchCount; i++) {
             touch = UnityEngine.Input.GetTouch(i);
-            if (touch.phase == UnityEngine.TouchPhase.Began && ((UnityEngine.GUIElement)((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>()).HitTest(touch.position)) {
+            if (touch.phase == UnityEngine.TouchPhase.Began && GetComponent<UnityEngine.GUITexture>().HitTest(touch.position)) {
                 touchCount++;
-                ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().texture = AimTexture;
-            } else ((UnityEngine.Component)this).GetComponent<UnityEngine.GUITexture>().texture = AimNot;
+                GetComponent<UnityEngine.GUITexture>().texture = AimTexture;
+            } else GetComponent<UnityEngine.GUITexture>().texture = AimNot;
         }
     }
 }
@@ -54,27 +50,21 @@ public class GUItextreg : UnityEngine.MonoBehaviour {
     private float scrinHeight;
     private float BalansWidth;
     private float BalansHeight;
-    public GUItextreg() {
-    }
     public virtual void Start() {
-        pos_X = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().pixelOffset.x;
-        pos_Y = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().pixelOffset.y;
-        textSize = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().fontSize;
-        scrinWidth = (float)UnityEngine.Screen.width;
-        scrinHeight = (float)UnityEngine.Screen.height;
+        pos_X = GetComponent<UnityEngine.GUIText>().pixelOffset.x;
+        pos_Y = GetComponent<UnityEngine.GUIText>().pixelOffset.y;
+        textSize = GetComponent<UnityEngine.GUIText>().fontSize;
+        scrinWidth = UnityEngine.Screen.width;
+        scrinHeight = UnityEngine.Screen.height;
         BalansWidth = 800.0f / scrinWidth;
         BalansHeight = 480.0f / scrinHeight;
-        float post;
-        UnityEngine.Vector2 offset2;
-        post = pos_X / BalansWidth;
-        offset2 = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().pixelOffset;
-        offset2.x = post;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().pixelOffset = offset2;
-        post = pos_Y / BalansHeight;
-        UnityEngine.Vector2 offset3 = ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().pixelOffset;
-        offset3.y = post;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().pixelOffset = offset3;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.GUIText>().fontSize = (int)(textSize / BalansHeight);
+        UnityEngine.Vector2 offset2 = GetComponent<UnityEngine.GUIText>().pixelOffset;
+        offset2.x = pos_X / BalansWidth;
+        GetComponent<UnityEngine.GUIText>().pixelOffset = offset2;
+        UnityEngine.Vector2 offset3 = GetComponent<UnityEngine.GUIText>().pixelOffset;
+        offset3.y = pos_Y / BalansHeight;
+        GetComponent<UnityEngine.GUIText>().pixelOffset = offset3;
+        GetComponent<UnityEngine.GUIText>().fontSize = (int)(textSize / BalansHeight);
     }
 }
 [System.Serializable]
@@ -84,57 +74,45 @@ public class swipe : UnityEngine.MonoBehaviour {
     public UnityEngine.GUIText Swipe;
     public bool @bool;
     public UnityEngine.Vector2 startPos;
-    public swipe() {
-    }
     public virtual void Update() {
         if (UnityEngine.Input.touchCount > 0) {
             UnityEngine.Touch touch = UnityEngine.Input.touches[0];
             float signY;
-            UnityEngine.Vector3 position2;
-            UnityEngine.Vector3 position3;
+            UnityEngine.Vector3 position;
             float signX;
-            UnityEngine.Vector3 position4;
-            UnityEngine.Vector3 position5;
             float distanceX;
-            UnityEngine.Vector3 position6;
-            UnityEngine.Vector3 position7;
-            if (!(@bool)) {
+            if (!@bool) {
                 startPos = touch.position;
                 @bool = true;
             }
-            float distanceY;
-            distanceY = (new UnityEngine.Vector3(0, touch.position.y, 0) - new UnityEngine.Vector3(0, startPos.y, 0)).magnitude;
-            if (!(distanceY <= minSwipeDistY)) {
+            float distanceY = (new UnityEngine.Vector3(0, touch.position.y, 0) - new UnityEngine.Vector3(0, startPos.y, 0)).magnitude;
+            if (distanceY > minSwipeDistY) {
                 signY = UnityEngine.Mathf.Sign(touch.position.y - startPos.y);
-                if (!(signY <= 0)) {
-                    position3 = ((UnityEngine.Component)this).gameObject.transform.position;
-                    position2 = position3;
-                    position2.y = ((UnityEngine.Component)this).gameObject.transform.position.y - 1;
-                    ((UnityEngine.Component)this).gameObject.transform.position = position2;
-                } else if (!(signY >= 0)) {
-                    position5 = ((UnityEngine.Component)this).gameObject.transform.position;
-                    position4 = position5;
-                    position4.y = ((UnityEngine.Component)this).gameObject.transform.position.y + 1;
-                    ((UnityEngine.Component)this).gameObject.transform.position = position4;
+                if (signY > 0) {
+                    position = gameObject.transform.position;
+                    position.y = gameObject.transform.position.y - 1;
+                    gameObject.transform.position = position;
+                } else if (signY < 0) {
+                    position = gameObject.transform.position;
+                    position.y = gameObject.transform.position.y + 1;
+                    gameObject.transform.position = position;
                 }
             }
             distanceX = (new UnityEngine.Vector3(touch.position.x, 0, 0) - new UnityEngine.Vector3(startPos.x, 0, 0)).magnitude;
-            if (!(distanceX <= minSwipeDistX)) {
+            if (distanceX > minSwipeDistX) {
                 signX = UnityEngine.Mathf.Sign(touch.position.x - startPos.x);
-                if (!(signX <= 0)) {
-                    position7 = ((UnityEngine.Component)this).gameObject.transform.position;
-                    position6 = position7;
-                    position6.x = ((UnityEngine.Component)this).gameObject.transform.position.x - 1;
-                    ((UnityEngine.Component)this).gameObject.transform.position = position6;
-                } else if (!(signX >= 0)) {
-                    position5 = ((UnityEngine.Component)this).gameObject.transform.position;
-                    position4 = position5;
-                    position4.x = ((UnityEngine.Component)this).gameObject.transform.position.x + 1;
-                    ((UnityEngine.Component)this).gameObject.transform.position = position4;
+                if (signX > 0) {
+                    position = gameObject.transform.position;
+                    position.x = gameObject.transform.position.x - 1;
+                    gameObject.transform.position = position;
+                } else if (signX < 0) {
+                    position = gameObject.transform.position;
+                    position.x = gameObject.transform.position.x + 1;
+                    gameObject.transform.position = position;
                 }
             }
         }
-        if (!(UnityEngine.Input.touchCount <= 0)) return;
+        if (UnityEngine.Input.touchCount > 0) return;
         @bool = false;
     }
 }
@@ -144,11 +122,9 @@ public class swipe1 : UnityEngine.MonoBehaviour {
     public float minSwipeDistX;
     public UnityEngine.GUIText Swipe;
     private UnityEngine.Vector2 startPos;
-    public swipe1() {
-    }
     public virtual void Update() {
         UnityEngine.TouchPhase phase;
-        if (!(UnityEngine.Input.touchCount <= 0)) {
+        if (UnityEngine.Input.touchCount > 0) {
             UnityEngine.Touch touch = UnityEngine.Input.touches[0];
             phase = touch.phase;
             if (phase == UnityEngine.TouchPhase.Began) {
