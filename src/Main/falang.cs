@@ -165,7 +165,7 @@ public class falang : MonoBehaviour
                   }
                   else if (w2 >= stop / 2 && one == false)
                   {
-                      GameObject b_projectile = (GameObject)Instantiate(Projectile, Prj_Point.position, transform.rotation);
+                      GameObject b_projectile = Instantiate(Projectile, Prj_Point.position, transform.rotation);
                       ((projectile)(b_projectile.GetComponent("projectile"))).TargetPosition = Target.transform.position;
                       ((projectile)(b_projectile.GetComponent("projectile"))).Caunt = Caunt;
 
@@ -362,7 +362,7 @@ public class falang : MonoBehaviour
       int j = 10 - Caunt;
       for (int i = 0; i <= Caunt - 1; i++)
       {
-          GameObject fire = (GameObject)Instantiate(eff, Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].transform.position, transform.rotation);
+          Instantiate(eff, Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].transform.position, transform.rotation);
           j += 1;
       }
 
@@ -381,17 +381,17 @@ public class falang : MonoBehaviour
           if (Random.Range(0, 100) > Defence && Random.Range(0, 100) < p && Random.Range(0, 100) < h) dead++;
 
 
-      MoraleControll(dead * 1);
+      MoraleControll(dead);
 
       int j = 10 - Caunt;
 
       
-      if (dead > Caunt) dead = (int)Caunt;
+      if (dead > Caunt) dead = Caunt;
 
       for (int u = 0; u < dead; u++)
       {
 
-          GameObject fire = (GameObject)Instantiate(Eff_Die, Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].transform.position, transform.rotation);
+          Instantiate(Eff_Die, Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].transform.position, transform.rotation);
           Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].GetComponent<Animation>().Play("dead");
           Caunt--;
           j += 1;
@@ -437,14 +437,14 @@ public class falang : MonoBehaviour
 
   public void Rotate(Vector2 pos)
   {
-      Position_Rot = (Vector2)pos;
+      Position_Rot = pos;
       rot = true;
   }
 
   public void Move()
   {
-      Position_Move = (Vector2)transform.position;
-      Position_Move.x += (float)1.18;
+      Position_Move = transform.position;
+      Position_Move.x += 1.18f;
 
       SquadIndex -= 1;
 
@@ -465,8 +465,8 @@ public class falang : MonoBehaviour
           one = false;
 
           Target = T;
-          Position_Back = (Vector2)transform.position;
-          Position_Target = (Vector2)T.transform.position;
+          Position_Back = transform.position;
+          Position_Target = T.transform.position;
 
           Position_Target.x = Position_Target.x - dist_attack;
           

@@ -51,16 +51,16 @@ public class Control : MonoBehaviour
  public bool add;
  public virtual void Start () {}
  public virtual void  NewArmy (){
-  var E1 = (GameObject)Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length - 1)], transform.position, transform.rotation);
+  var E1 = Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length - 1)], transform.position, transform.rotation);
   E1.transform.position = new Vector3(1.92f,0,0);
   (E1.GetComponent("falangAI") as falangAI).squadIndex = 1;
-  var E2 = (GameObject)Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length - 1)], transform.position, transform.rotation);
+  var E2 = Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length - 1)], transform.position, transform.rotation);
   E2.transform.position = new Vector3(3.1f,0,0);
   (E2.GetComponent("falangAI") as falangAI).squadIndex = 2;
-  var E3 = (GameObject)Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length)], transform.position, transform.rotation);
+  var E3 = Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length)], transform.position, transform.rotation);
   E3.transform.position = new Vector3(4.2f,0,0);
   (E3.GetComponent("falangAI") as falangAI).squadIndex = 3;  
-  var E4 = (GameObject)Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length)], transform.position, transform.rotation);
+  var E4 = Instantiate(Prefab_new[Random.Range(0,Prefab_new.Length)], transform.position, transform.rotation);
   E4.transform.position = new Vector3(5.3f,0,0);
   (E4.GetComponent("falangAI") as falangAI).squadIndex = 4;     
  }
@@ -439,7 +439,7 @@ public class Control : MonoBehaviour
    squadBuffer[3] = Squad_Player[3];
    squadBuffer[4] = null;
    Squad_Player =   (squadBuffer.ToBuiltin(typeof(falang)) as falang[]);
-   var E1 = (GameObject)Instantiate(Prefab_new_Player[n], transform.position, transform.rotation);
+   var E1 = Instantiate(Prefab_new_Player[n], transform.position, transform.rotation);
    E1.transform.position = new Vector3(-5.6f,0,0);
    (E1.GetComponent("falang") as falang).SquadIndex = 4;      
   }
@@ -450,7 +450,7 @@ public class Control : MonoBehaviour
    squadBuffer[2] = Squad_Player[2];
    squadBuffer[3] = null;
    Squad_Player =   (squadBuffer.ToBuiltin(typeof(falang)) as falang[]);
-   var E1 = (GameObject)Instantiate(Prefab_new_Player[n], transform.position, transform.rotation);
+   var E1 = Instantiate(Prefab_new_Player[n], transform.position, transform.rotation);
    E1.transform.position = new Vector3(-4.42f,0,0);
    (E1.GetComponent("falang") as falang).SquadIndex = 3;  
   }
@@ -460,7 +460,7 @@ public class Control : MonoBehaviour
    squadBuffer[1] = Squad_Player[1];
    squadBuffer[2] = null;
    Squad_Player =   (squadBuffer.ToBuiltin(typeof(falang)) as falang[]);
-   var E1 = (GameObject)Instantiate(Prefab_new_Player[n], transform.position, transform.rotation);
+   var E1 = Instantiate(Prefab_new_Player[n], transform.position, transform.rotation);
    E1.transform.position = new Vector3(-3.34f,0,0);
    (E1.GetComponent("falang") as falang).SquadIndex = 2;  
   }

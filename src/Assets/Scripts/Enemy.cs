@@ -10,7 +10,7 @@ public class Enemy : MonoBehaviour {
 	public void Start () {
 		Transform last = transform;
 		for (int a = 0; a < caunt_need; a++) {
-			GameObject go = Instantiate (sold, transform.position, transform.rotation) as GameObject;
+			GameObject go = Instantiate (sold, transform.position, transform.rotation);
 			go.transform.parent = transform;
 			PartControl part = go.GetComponent<PartControl> ();
 			part.Enemy = this;

@@ -207,14 +207,14 @@ public class GameController : MonoBehaviour {
 	public void AddPart(){
 		if (caunt > 0) {
 			caunt++;
-			GameObject go = Instantiate (sold [Random.Range (0, sold_max + 1)], lastSold.transform.position, lastSold.transform.rotation) as GameObject;
+			GameObject go = Instantiate (sold [Random.Range (0, sold_max + 1)], lastSold.transform.position, lastSold.transform.rotation);
 			go.GetComponent<PartControl> ().MainScrp = GetComponent<GameController> ();
 			go.GetComponent<PartControl> ().Follow = lastSold.transform;
 			lastSold.GetComponent<PartControl> ().Next = go.transform;
 			lastSold = go;
 		} else {
 			caunt++;
-			GameObject sold_0 = Instantiate (sold [Random.Range (0, sold_max + 1)], transform.position, transform.rotation) as GameObject;
+			GameObject sold_0 = Instantiate (sold [Random.Range (0, sold_max + 1)], transform.position, transform.rotation);
 			sold_0.GetComponent<PartControl> ().MainScrp = GetComponent<GameController> ();
 			firstSold = sold_0;
 			sold_0.GetComponent<PartControl> ().main = true;
@@ -225,7 +225,7 @@ public class GameController : MonoBehaviour {
 	public void DestroyPart(GameObject now,GameObject nex, bool k){
 		for (int a = 0; a < 3; a++) {
 			StartCoroutine(PlayAudioClip(block_clip[Random.Range(0,block_clip.Length)], 0.2f));
-			GameObject bb = Instantiate(blood[Random.Range(0,blood.Length)],now.transform.position,transform.rotation) as GameObject;
+			Instantiate(blood[Random.Range(0,blood.Length)],now.transform.position,transform.rotation);
 		}
 	if(k)kill++;
 		Text_kill.text = ""+kill;
@@ -245,7 +245,7 @@ public class GameController : MonoBehaviour {
 	
 		for (int a = 0; a < 3; a++) {
 		StartCoroutine(PlayAudioClip(block_clip[Random.Range(0,block_clip.Length)], 0.2f));
-			GameObject bb = Instantiate(blood[Random.Range(0,blood.Length)],now.transform.position,transform.rotation) as GameObject;
+			Instantiate(blood[Random.Range(0,blood.Length)],now.transform.position,transform.rotation);
 		}
 
 
@@ -280,7 +280,7 @@ public class GameController : MonoBehaviour {
 		GameObject go = new GameObject("One shot audio");
 		go.transform.position = music.transform.position;
 		go.transform.parent = music.transform;
-		AudioSource source = go.AddComponent<AudioSource>() as AudioSource;
+		AudioSource source = go.AddComponent<AudioSource>();
 		
 		// Assign our audio clip to the audio source
 		source.clip = clip;

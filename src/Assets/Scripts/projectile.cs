@@ -155,7 +155,7 @@ public class projectile : MonoBehaviour {
 
 		for (var i = 0; i < Caunt; i++) {
 			
-			GameObject g = (GameObject)Instantiate (eff, Sprites[i].transform.position, transform.rotation);
+			GameObject g = Instantiate (eff, Sprites[i].transform.position, transform.rotation);
 
 			if (enemy) {
 				var x = g.transform.localScale.x * -1;

@@ -31,7 +31,7 @@ public class Field : MonoBehaviour
 				if (UnityEngine.Random.Range(0, 100) > 40) {
 					float n = UnityEngine.Random.Range(1, caunt_SpawnCapBack + 1);
 					Vector3 e = new Vector3 { x = x, y = y, z = y };
-					GameObject ecr = Instantiate(SpawnEn, e, OldPart.transform.rotation) as GameObject;
+					GameObject ecr = Instantiate(SpawnEn, e, OldPart.transform.rotation);
 					ecr.transform.parent = OldPart.transform;
 					Enemy cr = ecr.GetComponent<Enemy>();
 					cr.caunt_need = (int)n;
@@ -50,7 +50,7 @@ public class Field : MonoBehaviour
 				for (int k = 0; k < 1; k++) {
 					if (UnityEngine.Random.Range(0, 100) > 30) {
 						Vector3 e = new Vector3 { x = x_1, y = y, z = y };
-						GameObject ecr = Instantiate(SpawnCap, e, transform.rotation) as GameObject;
+						GameObject ecr = Instantiate(SpawnCap, e, transform.rotation);
 						ecr.transform.parent = OldPart.transform;
 						caunt_SpawnCapBack += 1;
 						x_1 += 0.65f;
@@ -70,7 +70,7 @@ public class Field : MonoBehaviour
 				for (int k = 0; k < 3; k++) {
 					if (UnityEngine.Random.Range(0, 100) > 40) {
 						Vector3 e = new Vector3 { x = x_1, y = y, z = y };
-						GameObject ecr = Instantiate(SpawnCap, e, transform.rotation) as GameObject;
+						GameObject ecr = Instantiate(SpawnCap, e, transform.rotation);
 						ecr.transform.parent = OldPart.transform;
 						caunt_SpawnCap += 1;
 						x_1 += 0.65f;
@@ -90,7 +90,7 @@ public class Field : MonoBehaviour
 				if (UnityEngine.Random.Range(0, 100) > 85) {
 					int n = UnityEngine.Random.Range(2, main.caunt);
 					Vector3 e = new Vector3 { x = x - 0.7f * n + 1, y = y, z = y };
-					GameObject ecr = Instantiate(SpawnEn, e, OldPart.transform.rotation) as GameObject;
+					GameObject ecr = Instantiate(SpawnEn, e, OldPart.transform.rotation);
 					ecr.transform.parent = OldPart.transform;
 					Enemy cr = ecr.GetComponent<Enemy>();
 					cr.caunt_need = n;
@@ -116,7 +116,7 @@ public class Field : MonoBehaviour
 			if (UnityEngine.Random.Range(0, 100) > g) {
 				float x_1 = x + UnityEngine.Random.Range(-5, 20);
 				Vector3 e = new Vector3 { x = x_1, y = y[i], z = y[i] };
-				GameObject ecr = Instantiate(SpawnWal, e, OldPart.transform.rotation) as GameObject;
+				Instantiate(SpawnWal, e, OldPart.transform.rotation);
 				if (x_1 < x)  { caunt_SpawnCap = 0; }
 			}
 		}
@@ -162,7 +162,7 @@ public class Field : MonoBehaviour
 		float y = 5.6f;
 		for (int i = 0; i < 4; i++) {
 			Vector3 e = new Vector3 { x = x - UnityEngine.Random.Range(0.1f, 0.3f), y = y, z = y };
-			GameObject ecr = Instantiate(SpawnEn, e, OldPart.transform.rotation) as GameObject;
+			GameObject ecr = Instantiate(SpawnEn, e, OldPart.transform.rotation);
 			ecr.transform.parent = OldPart.transform;
 			Enemy cr = ecr.GetComponent<Enemy>();
 			int n = UnityEngine.Random.Range(0,rndc.length);

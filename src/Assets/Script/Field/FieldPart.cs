@@ -7,7 +7,7 @@ public class FieldPart : MonoBehaviour
 	public virtual void Start() {
 		#region поставити
 		GameObject a = GameObject.Find("GameField");
-		field = (Field)a.GetComponent<Field>();
+		field = a.GetComponent<Field>();
 		#endregion
 	}	
 	public virtual void OnTriggerEnter(Collider c) {

@@ -229,7 +229,7 @@ public class falangAI : MonoBehaviour
 		UnityScript.Lang.Array arr = new UnityScript.Lang.Array { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 };
 		int ost = 10 - Caunt;
 		for (int i = 0; i < Caunt; i++) {
-			GameObject a = UnityEngine.Object.Instantiate(eff, Squad[(int)arr[ost]].transform.position, transform.rotation) as GameObject;
+			GameObject a = UnityEngine.Object.Instantiate(eff, Squad[(int)arr[ost]].transform.position, transform.rotation);
 			float f = transform.localScale.x;
 			a.transform.localScale = new Vector3 { x = f, y = a.transform.localScale.y, z = a.transform.localScale.z };
 			ost++;
