@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine's UnityScript and Boo runtime libraries: the JavaScript-style Array
-// and the unboxing helper that scripts converted from UnityScript call.
+// Stand-in of the Unity engine's UnityScript runtime library: the JavaScript-style Array that scripts
+// converted from UnityScript call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,13 +47,5 @@ namespace UnityScript.Lang
         }
 
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static int UnboxInt32(object value) { return Convert.ToInt32(value); }
     }
 }

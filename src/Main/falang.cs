@@ -113,12 +113,9 @@ public class falang : MonoBehaviour
                       Morale_x = 1;
                       Morale = Morale_const;
                   }
-                  float crop3 = Morale / Morale_const;
-                  Vector3 tmpV_3 = GUI_morale.transform.localScale;
-
-                  tmpV_3.y = crop3;
- 
-                  GUI_morale.transform.localScale = tmpV_3;
+                  Vector3 scale = GUI_morale.transform.localScale;
+                  scale.y = Morale / Morale_const;
+                  GUI_morale.transform.localScale = scale;
               }
           }
 
@@ -281,31 +278,30 @@ public class falang : MonoBehaviour
 
   public IEnumerator Shield(bool b)
   {
-      bool crop = true;
-      UnityScript.Lang.Array crop2 = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
+      UnityScript.Lang.Array order = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
 
-      if (b == crop) Defence = 90;
+      if (b) Defence = 90;
 
       for (int i = 0; i < Squad.Length; i++)
       {
-          int r = Random.Range(0, crop2.length);
+          int r = Random.Range(0, order.length);
 
-          if (b == crop)
+          if (b)
           {
-              Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop2[r])].sprite = texture_Shield;
-              crop2.RemoveAt(r);
+              Squad[(int)order[r]].sprite = texture_Shield;
+              order.RemoveAt(r);
           }
           else
           {
-              Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop2[r])].sprite = texture_Idle;
-              crop2.RemoveAt(r);
+              Squad[(int)order[r]].sprite = texture_Idle;
+              order.RemoveAt(r);
           }
 
 
           yield return new WaitForSeconds(0.01f + Random.Range(0, 0.01f));
       }
 
-      if (b == crop)
+      if (b)
       {
           yield return new WaitForSeconds(wait_shield);
           MoraleControll(5);
@@ -315,7 +311,7 @@ public class falang : MonoBehaviour
           for (int c = 0; c < Squad.Length; c++)
           {
               int d = Random.Range(0, a.length);
-              Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(a[d])].sprite = texture_Idle;
+              Squad[(int)a[d]].sprite = texture_Idle;
               a.RemoveAt(d);
               yield return new WaitForSeconds(0.01f + Random.Range(0, 0.01f));
           }
@@ -332,25 +328,24 @@ public class falang : MonoBehaviour
 
   public IEnumerator Attack(bool b)
   {
-      bool crop = true;
-      UnityScript.Lang.Array crop2 = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
+      UnityScript.Lang.Array order = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
 
       int k = 10 - Caunt;
-      for (int i = k; i < crop2.length; i++)
+      for (int i = k; i < order.length; i++)
       {
-          if (b == crop)
+          if (b)
           {
-              Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop2[i])].sprite = texture_Attack;
+              Squad[(int)order[i]].sprite = texture_Attack;
               yield return new WaitForSeconds(0.005f + Random.Range(0, 0.01f));
           }
           else
           {
               if(attack == false)
               {
-                  Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop2[i])].sprite = texture_Idle;
+                  Squad[(int)order[i]].sprite = texture_Idle;
                   yield return new WaitForSeconds(0.005f + Random.Range(0, 0.01f));
               }
-              else Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop2[i])].sprite = texture_Muve;
+              else Squad[(int)order[i]].sprite = texture_Muve;
           }
       }
             
@@ -358,11 +353,11 @@ public class falang : MonoBehaviour
 
   public void Effect(GameObject eff)
   {
-      UnityScript.Lang.Array crop = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
+      UnityScript.Lang.Array order = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
       int j = 10 - Caunt;
       for (int i = 0; i <= Caunt - 1; i++)
       {
-          Instantiate(eff, Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].transform.position, transform.rotation);
+          Instantiate(eff, Squad[(int)order[j]].transform.position, transform.rotation);
           j += 1;
       }
 
@@ -371,7 +366,7 @@ public class falang : MonoBehaviour
   public void ApplyDamage(Vector3 har)
   {
       dead = 0;
-      UnityScript.Lang.Array crop = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
+      UnityScript.Lang.Array order = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
 
       p = 100 * (har.y / Armor);
       h = 100 * (har.x / Heal);
@@ -391,8 +386,8 @@ public class falang : MonoBehaviour
       for (int u = 0; u < dead; u++)
       {
 
-          Instantiate(Eff_Die, Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].transform.position, transform.rotation);
-          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[j])].GetComponent<Animation>().Play("dead");
+          Instantiate(Eff_Die, Squad[(int)order[j]].transform.position, transform.rotation);
+          Squad[(int)order[j]].GetComponent<Animation>().Play("dead");
           Caunt--;
           j += 1;
       }
@@ -409,12 +404,9 @@ public class falang : MonoBehaviour
   {
       Morale -= m;
 
-      float crop3 = Morale / Morale_const;
-      Vector3 tmpV_3 = GUI_morale.transform.localScale;
-
-      tmpV_3.y = crop3;
-
-      GUI_morale.transform.localScale = tmpV_3;
+      Vector3 scale = GUI_morale.transform.localScale;
+      scale.y = Morale / Morale_const;
+      GUI_morale.transform.localScale = scale;
 
       if (Morale >= Morale_const / 2 && Morale < Morale_const / 1.5f)
       {
@@ -485,18 +477,17 @@ public class falang : MonoBehaviour
 
   public void Add()
   {
-      UnityScript.Lang.Array crop = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
+      UnityScript.Lang.Array order = new UnityScript.Lang.Array(new object[] { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 });
 
-      int crop2 = 10 - Caunt;
-      for (int i = 0; i < crop2; i++)
+      int fallen = 10 - Caunt;
+      for (int i = 0; i < fallen; i++)
       {
-          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].enabled = true;
-          int crop3 = 1;
-          Color crop4 = Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].color;
-          crop4.a = crop3;
-          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].color = crop4;
-          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].transform.rotation = new Quaternion(0, 0, 0, 1);
-          Squad[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(crop[i])].sprite = texture_Idle;
+          Squad[(int)order[i]].enabled = true;
+          Color color = Squad[(int)order[i]].color;
+          color.a = 1;
+          Squad[(int)order[i]].color = color;
+          Squad[(int)order[i]].transform.rotation = new Quaternion(0, 0, 0, 1);
+          Squad[(int)order[i]].sprite = texture_Idle;
       }
 
       Caunt = 10;
