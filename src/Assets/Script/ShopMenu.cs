@@ -16,12 +16,9 @@ public class ShopMenu : MonoBehaviour
 	public virtual void Start() {
 	}
 	public virtual void Update() {
-		#region поставити
 		if (Input.GetKey(KeyCode.Escape) || Input.GetKey(KeyCode.Menu)) Clouse();
-		#endregion
 	}
 	public virtual void Open() {
-		#region поставити
 		int b = PlayerPrefs.GetInt("sold_max");
 		Text_kill_menu.text = string.Empty + main.kill_totall; 
 		for (int i = 1; i < 6; i++) {
@@ -29,15 +26,11 @@ public class ShopMenu : MonoBehaviour
 			if (b + 1 < i) { store[i].color = SoldColor; }
 		}
 		ShopPanel.SetActive(true);
-		#endregion
 	}
 	public virtual void Clouse() {
-		#region поставити
 		ShopPanel.SetActive(false);
-		#endregion
 	}
 	public virtual void Buy(int id) {
-		#region поставити
 		if((id - 1 == main.sold_max)&&(cost[id] <= main.kill_totall)){
 			main.sold_max = id;
 			main.kill_totall -= cost[id];
@@ -48,6 +41,5 @@ public class ShopMenu : MonoBehaviour
 			text[id].SetActive(false);
 			store[id + 1].color = Color.white;
 		}
-		#endregion
 	}
 }

@@ -61,7 +61,6 @@ public class Field : MonoBehaviour
 		}
 	}
 	public virtual void SpawnCapture(float x) {
-		#region поставити
 		caunt_SpawnCap = 0;
 		float y = 5.6f;
 		for (int i = 0; i < 4; i++) {
@@ -79,10 +78,8 @@ public class Field : MonoBehaviour
 			}
 			y -= 1.6f;
 		}
-		#endregion
 	}
 	public virtual void SpawnAttack(float x) {
-		#region поставити
 		float y = 5.6f;
 		int c = 2;
 		for (int i = 0; i < 4; i++) {
@@ -100,10 +97,8 @@ public class Field : MonoBehaviour
 			}
 			y -= 1.6f;
 		}
-		#endregion
 	}
 	public virtual void SpawnWall(float x) {
-		#region поставити
 		float[] y = new float[] {4.72f,1.6f};
 		int c = 2;
 		int g = 45;
@@ -120,7 +115,6 @@ public class Field : MonoBehaviour
 				if (x_1 < x)  { caunt_SpawnCap = 0; }
 			}
 		}
-		#endregion
 	}
 	public virtual void SpawnBack(float x) {
 		float hd = x + UnityEngine.Random.Range(10, 15);
@@ -145,7 +139,6 @@ public class Field : MonoBehaviour
 		}
 		SpawnBack(x);
 		UnityScript.Lang.Array rndc = new UnityScript.Lang.Array { };
-		#region поставити
 		if(UnityEngine.Random.Range(0, 100) > 50) {
 			rndc[0] = UnityEngine.Random.Range(1, 10);
 			rndc[1] = UnityEngine.Random.Range(0 + caunt_SpawnCap, main.caunt);
@@ -171,7 +164,6 @@ public class Field : MonoBehaviour
 			rndc.RemoveAt(n);
 			y -= 1.6f;
 		}
-		#endregion
 		LineEn = x;
 	}
 }
