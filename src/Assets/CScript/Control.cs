@@ -65,7 +65,6 @@ public class Control : MonoBehaviour
   (E4.GetComponent("falangAI") as falangAI).squadIndex = 4;     
  }
  public virtual void  Update (){
-  var b = true;
   if(End)
   { 
    if(isPC)
@@ -112,9 +111,8 @@ public class Control : MonoBehaviour
     }
     else
     {
-     float k = 0;
-     if(Tired_GIU.active == b) Tired_GIU.active = false;
-     k = attackTimer / cooldown;
+     if(Tired_GIU.active) Tired_GIU.active = false;
+     float k = attackTimer / cooldown;
      var scale1 = GUI_Attack.localScale; 
      scale1.y = k;
      GUI_Attack.localScale = scale1;
@@ -143,12 +141,10 @@ public class Control : MonoBehaviour
       {
        if(hit.collider.gameObject.tag == "Player" && hit.collider.gameObject != sel_obj)
        {
-        var p = new Vector2();
         var o = hit.collider.gameObject;
-        p = o.transform.position;
+        Vector2 p = o.transform.position;
         sel_obj.BroadcastMessage("Rotate",p);
-        var y = new Vector2();
-        y = sel_obj.transform.position;
+        Vector2 y = sel_obj.transform.position;
         o.BroadcastMessage("Rotate",y);
         var f = (o.gameObject.GetComponent("falang") as falang).SquadIndex;
         var d = (sel_obj.gameObject.GetComponent("falang") as falang).SquadIndex;
@@ -189,12 +185,10 @@ public class Control : MonoBehaviour
       {
        if(hit.collider.gameObject.tag == "Player" && hit.collider.gameObject != sel_obj)
        {
-        var p = new Vector2();
         var o = hit.collider.gameObject;
-        p = o.transform.position;
+        Vector2 p = o.transform.position;
         sel_obj.BroadcastMessage("Rotate",p);
-        var y = new Vector2();
-        y = sel_obj.transform.position;
+        Vector2 y = sel_obj.transform.position;
         o.BroadcastMessage("Rotate",y);
         var f = (o.gameObject.GetComponent("falang") as falang).SquadIndex;
         var d = (sel_obj.gameObject.GetComponent("falang") as falang).SquadIndex;
@@ -263,8 +257,7 @@ public class Control : MonoBehaviour
   stop = true;
   Squad_Player[nam] = null;
   var g  = new UnityScript.Lang.Array() ;
-  var i = 0;
-  i = 1;
+  var i = 1;
   if(nam == 1)
   {
    g.length =(Squad_Player.Length - 1) ;
@@ -304,8 +297,7 @@ public class Control : MonoBehaviour
  public virtual void  DieEnemy ( int nam ){
   stop = true;
   var g  = new UnityScript.Lang.Array() ;
-  var i = 0;
-  i = 1;
+  var i = 1;
   Squad_Enemy[nam] = null;
   if(nam == 1)
   {
@@ -378,12 +370,10 @@ public class Control : MonoBehaviour
  public virtual void  Rotate (){
   if(Squad_Enemy.Length - 1 > 1)
   {
-   var p = new Vector2();
    var o = Squad_Enemy[Random.Range(2,Squad_Enemy.Length)].gameObject;
-   p = o.transform.position;
+   Vector2 p = o.transform.position;
    Squad_Enemy[1].Rotate(p);
-   var y = new Vector2();
-   y = Squad_Enemy[1].transform.position;
+   Vector2 y = Squad_Enemy[1].transform.position;
    o.BroadcastMessage("Rotate",y);
    var f = (o.gameObject.GetComponent("falangAI") as falangAI).squadIndex;
    var d = (sel_obj_en.GetComponent("falangAI") as falangAI).squadIndex;

@@ -89,8 +89,7 @@ public class falangAI : MonoBehaviour
 				else if (control.Squad_Player.Length == 1 || control.Squad_Player[1] == null) {
 					back = true;
 					StartCoroutine(Attack(false));
-					int i = 1;
-					transform.localScale = new Vector3 { x = i, y = transform.localScale.y, z = transform.localScale.z };
+					transform.localScale = new Vector3 { x = 1, y = transform.localScale.y, z = transform.localScale.z };
 					attackTimer = 0;
 				}
 				else {
@@ -131,18 +130,15 @@ public class falangAI : MonoBehaviour
 							back = true;
 							StartCoroutine(Attack(false));
 							if (Vector3.Distance(transform.position, Position_Back) > dist_attack) {
-								int i = 1;
-								transform.localScale = new Vector3 { x = i, y = transform.localScale.y, z = transform.localScale.z };
+								transform.localScale = new Vector3 { x = 1, y = transform.localScale.y, z = transform.localScale.z };
 							}
 							attackTimer = 0;
 
 						}
 					} else {
 						transform.position = Vector2.MoveTowards(transform.position, Target.transform.position, Speed * Time.deltaTime);
-						int j = 0;
-						transform.position = new Vector3 { x = transform.position.x, y = j, z = transform.position.z };
-						int z = 0;
-						transform.position = new Vector3 { x = transform.position.x, y = transform.position.y, z = z };
+						transform.position = new Vector3 { x = transform.position.x, y = 0, z = transform.position.z };
+						transform.position = new Vector3 { x = transform.position.x, y = transform.position.y, z = 0 };
 						Target = control.Squad_Player[1].gameObject;
 					}
 				}
@@ -152,16 +148,13 @@ public class falangAI : MonoBehaviour
 
 				if (distanceback > 0.01f) {
 					transform.position = Vector2.MoveTowards(transform.position, Position_Back, Speed * Time.deltaTime);
-					int i = 0;
-					transform.position = new Vector3 { x = transform.position.x, y = i, z = transform.position.z };
-					int z = 0;
-					transform.position = new Vector3 { x = transform.position.x, y = transform.position.y, z = z };
+					transform.position = new Vector3 { x = transform.position.x, y = 0, z = transform.position.z };
+					transform.position = new Vector3 { x = transform.position.x, y = transform.position.y, z = 0 };
 				} else {
 					attack = false;
 					back = false;
 					StartCoroutine(Attack(false));
-					int i = -1;
-					transform.localScale = new Vector3 { x = i, y = transform.localScale.y, z = transform.localScale.z };
+					transform.localScale = new Vector3 { x = -1, y = transform.localScale.y, z = transform.localScale.z };
 				}
 			}
 		}
@@ -211,11 +204,10 @@ public class falangAI : MonoBehaviour
 		}
 	}
 	public virtual IEnumerator Attack(bool b) {
-		bool c = true;
 		UnityScript.Lang.Array arr = new UnityScript.Lang.Array { 0, 9, 1, 8, 2, 7, 3, 6, 4, 5 };
 		int ost = 10 - Caunt;
 		for (int i = ost; i < arr.length; i++) {
-			if (b == c) {
+			if (b) {
 				Squad[(int)arr[i]].sprite = texture_Attack;
 			} else if (!attack) {
 				Squad[(int)arr[i]].sprite = texture_Idle;
@@ -230,8 +222,7 @@ public class falangAI : MonoBehaviour
 		int ost = 10 - Caunt;
 		for (int i = 0; i < Caunt; i++) {
 			GameObject a = UnityEngine.Object.Instantiate(eff, Squad[(int)arr[ost]].transform.position, transform.rotation);
-			float f = transform.localScale.x;
-			a.transform.localScale = new Vector3 { x = f, y = a.transform.localScale.y, z = a.transform.localScale.z };
+			a.transform.localScale = new Vector3 { x = transform.localScale.x, y = a.transform.localScale.y, z = a.transform.localScale.z };
 			ost++;
 		}
 	}
